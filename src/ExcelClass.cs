@@ -245,7 +245,7 @@ namespace NetDiskPRJ.Common
                
                
                 doc.Save(_mappath,true);
-                saveFileName = _mappath + "\\" + doc.FileName;
+                saveFileName = Path.Combine(_mappath, doc.FileName);
 
 
             }
@@ -564,6 +564,7 @@ namespace NetDiskPRJ.Common
                        
                         for (int i = 0; i < rowTdColCount; i++)
                         {
+                            dt.Rows[0][i] = "0";
                             SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
                         }
                         isNewSheet = true;
@@ -708,6 +709,7 @@ namespace NetDiskPRJ.Common
                        
                         for (int i = 0; i < rowTdColCount; i++)
                         {
+                            dt.Rows[0][i] = "0";
                             SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
                         }
                         isNewSheet = true;
