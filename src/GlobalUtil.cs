@@ -433,8 +433,8 @@ namespace NetDiskPRJ.Common
         {
             bool isValidate = false;
 
-            // Accepts exactly 11 digits, or any string that ends in a 0 followed by 11 digits.
-            Regex regex = new Regex(@"^\d{11}$|0\d{11}$");
+            // Accepts exactly 11 digits, or exactly a 0 followed by 11 digits.
+            Regex regex = new Regex(@"^\d{11}$|^0\d{11}$");
             isValidate = regex.IsMatch(mobile);
             return isValidate;
         }
@@ -500,8 +500,8 @@ namespace NetDiskPRJ.Common
         {
             bool isValidate = false;
 
-            // Looks for word characters, then @, then a domain that contains at least one dot.
-            Regex regex = new Regex(@"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+            // The whole text must be word characters, then @, then a domain that contains at least one dot.
+            Regex regex = new Regex(@"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
             isValidate = regex.IsMatch(eMail);
             return isValidate;
         }
