@@ -794,13 +794,13 @@ namespace NetDiskPRJ.Common
 
                     for (int j = 1; j < _xlsModel.ColSpan; j++)
                     {
-                        dt.Rows[_rowindex - 1][currentRowCellIndex - 1 + j] = "1";
+                        dt.Rows[dtIndex - 1][currentRowCellIndex - 1 + j] = "1";
                     }
 
 
                     for (int j = 1; j < _xlsModel.RowSpan; j++)
                     {
-                        dt.Rows[_rowindex - 1 + j][currentRowCellIndex] = "1";
+                        dt.Rows[dtIndex - 1 + j][currentRowCellIndex] = "1";
                     }
                 }
                 else

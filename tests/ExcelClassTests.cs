@@ -94,15 +94,17 @@ namespace NetDiskPRJ.Common.Tests
         public void ExportToExcelReturnPathPage_GoesOnInANewSheetBelowTheTitleAndHeaderAtRow65000()
         {
             string folder = NewFolder(), saveFileName = "";
-            var layout = new List<XlsModel> { Cell(1, "Fruit"), Cell(1, "Count"), Cell(2, "apple"), Cell(2, "1"), Cell(65000, "pear"), Cell(65000, "2") };
+            var layout = new List<XlsModel> { Cell(1, "Fruit"), Cell(1, "Count"), Cell(1, "Note"), Cell(2, "apple"), Cell(2, "1"), Cell(2, "red"),
+                Cell(65000, "pear", rowSpan: 2, colSpan: 2), Cell(65000, "green"), Cell(65001, "ripe") };
 
-            ExcelClass.ExportToExcelReturnPathPage("long", "Stock", 65000, layout, null, null, folder, ref saveFileName);
+            ExcelClass.ExportToExcelReturnPathPage("long", "Stock", 65001, layout, null, null, folder, ref saveFileName);
 
             HSSFWorkbook book = Open(File.OpenRead(Path.Combine(folder, saveFileName)));
             Assert.Equal("apple", Text(book.GetSheet("sheet1"), 2, 0));
             ISheet second = book.GetSheet("sheet2");
-            Assert.Equal(new[] { "Stock", "Fruit", "Count", "pear", "2" },
-                new[] { Text(second, 0, 0), Text(second, 1, 0), Text(second, 1, 1), Text(second, 2, 0), Text(second, 2, 1) });
+            Assert.Equal(new[] { "Stock", "Fruit", "Count", "Note", "pear", "pear", "green", "ripe" },
+                new[] { Text(second, 0, 0), Text(second, 1, 0), Text(second, 1, 1), Text(second, 1, 2), Text(second, 2, 0), Text(second, 3, 1), Text(second, 2, 2), Text(second, 3, 2) });
+            Assert.Equal("A3:B4", second.GetMergedRegion(1).FormatAsString());
         }
     }
 }
