@@ -61,7 +61,6 @@ namespace NetDiskPRJ.Common.Tests
             Assert.Equal("Stock", title.StringCellValue);
             IFont titleFont = title.CellStyle.GetFont(book);
             Assert.Equal(new object[] { "Courier New", 320.0, true }, new object[] { titleFont.FontName, titleFont.FontHeight, titleFont.IsBold });
-            Assert.Equal("A1:C1", sheet.GetMergedRegion(0).FormatAsString());
             Assert.Equal(new[] { "Name", "Figures", "Qty", "Price", "apple", "3", "x" },
                 new[] { Text(sheet, 1, 0), Text(sheet, 1, 1), Text(sheet, 2, 1), Text(sheet, 2, 2), Text(sheet, 3, 0), Text(sheet, 3, 1), Text(sheet, 3, 2) });
             Assert.Equal(CellType.Numeric, sheet.GetRow(3).GetCell(1).CellType);

@@ -31,30 +31,24 @@ static struct window *find(void *handle)
     return w;
 }
 
+/* Sets a window's flag and answers what it was. */
+static int swap(int *flag, int value)
+{
+    int was = *flag;
+    *flag = value;
+    return was;
+}
+
 /* Nonzero when the window was disabled before. */
 int EnableWindow(void *hWnd, int bEnable)
 {
-    struct window *w;
-    int was;
-    if (hWnd == NULL)
-        return 0;
-    w = find(hWnd);
-    was = w->disabled;
-    w->disabled = !bEnable;
-    return was;
+    return hWnd == NULL ? 0 : swap(&find(hWnd)->disabled, !bEnable);
 }
 
 /* Nonzero when the window was shown before. */
 int ShowWindow(void *hWnd, int nCmdShow)
 {
-    struct window *w;
-    int was;
-    if (hWnd == NULL)
-        return 0;
-    w = find(hWnd);
-    was = !w->hidden;
-    w->hidden = nCmdShow == SW_HIDE;
-    return was;
+    return hWnd == NULL ? 0 : !swap(&find(hWnd)->hidden, nCmdShow == SW_HIDE);
 }
 
 int SetWindowPos(void *hWnd, int hWndInsertAfter, int X, int Y, int cx, int cy, unsigned int uFlags)
