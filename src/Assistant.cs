@@ -34,13 +34,13 @@ namespace NetDiskPRJ.Common
                 {
                     rand = new Random(temp * i * ((int)DateTime.Now.Ticks));
                 }
-                int t = rand.Next(allCharArray.Length - 1);//随机类成数字
+                int t = rand.Next(allCharArray.Length);//随机类成数字
 
                 // Draws again until the index differs from the previous one, so the same token
                 // never appears twice in a row.
                 while (temp == t)
                 {
-                    t = rand.Next(allCharArray.Length - 1);
+                    t = rand.Next(allCharArray.Length);
                 }
                 temp = t;//保存此次产生的数字
 
