@@ -22,6 +22,7 @@ using System.Resources;
 using System.Net.Sockets;
 
 using System.Data;
+using System.Globalization;
 using System.Management;
 using System.Data.OleDb;
 using Newtonsoft.Json.Linq;
@@ -232,9 +233,9 @@ namespace NetDiskPRJ.Common
             foreach (DataRow drNew in dtNew.Rows)
             {
                 // Filter expression for DataTable.Select built from every key column; string
-                // values are quoted with any single quotes doubled, and other types are written
-                // raw. With keys Code (string) = A'1 and Seq (int) = 3 it becomes Code='A''1' AND
-                // Seq=3.
+                // values are quoted with any single quotes doubled, dates go between # signs, and
+                // other types are written in the invariant culture. With keys Code (string) = A'1
+                // and Seq (int) = 3 it becomes Code='A''1' AND Seq=3.
                 string sUpdateCondition = "";
                 bool isAddCondition = false;
 
@@ -246,15 +247,19 @@ namespace NetDiskPRJ.Common
                     {
                         if (dtNew.Columns[indexName].DataType.Name == typeof(string).Name)
                             sUpdateCondition = sUpdateCondition + indexName + "=" + "'" + drNew[indexName].ToString().Replace("'", "''") + "'";
+                        else if (dtNew.Columns[indexName].DataType.Name == typeof(DateTime).Name)
+                            sUpdateCondition = sUpdateCondition + indexName + "=" + string.Format(CultureInfo.InvariantCulture, "#{0:yyyy-MM-dd HH:mm:ss.fffffff}#", drNew[indexName]);
                         else
-                            sUpdateCondition = sUpdateCondition + indexName + "=" + drNew[indexName].ToString();
+                            sUpdateCondition = sUpdateCondition + indexName + "=" + Convert.ToString(drNew[indexName], CultureInfo.InvariantCulture);
                     }
                     else
                     {
                         if (dtNew.Columns[indexName].DataType.Name == typeof(string).Name)
                             sUpdateCondition = sUpdateCondition + indexName + "=" + "'" + drNew[indexName].ToString().Replace("'", "''") + "'" + " AND ";
+                        else if (dtNew.Columns[indexName].DataType.Name == typeof(DateTime).Name)
+                            sUpdateCondition = sUpdateCondition + indexName + "=" + string.Format(CultureInfo.InvariantCulture, "#{0:yyyy-MM-dd HH:mm:ss.fffffff}#", drNew[indexName]) + " AND ";
                         else
-                            sUpdateCondition = sUpdateCondition + indexName + "=" + drNew[indexName].ToString() + " AND ";
+                            sUpdateCondition = sUpdateCondition + indexName + "=" + Convert.ToString(drNew[indexName], CultureInfo.InvariantCulture) + " AND ";
                     }
 
                     // An empty text value in any key column marks the row as new without a search;
@@ -530,7 +535,7 @@ namespace NetDiskPRJ.Common
             // Always re-encodes as JPEG, so transparency and the source format are lost.
             Picture.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
             byte[] byteimage = new byte[ms.Length];
-            byteimage = ms.GetBuffer();
+            byteimage = ms.ToArray();
             return byteimage;
         }
         /// <summary>

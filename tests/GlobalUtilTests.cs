@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
@@ -87,6 +88,31 @@ namespace NetDiskPRJ.Common.Tests
         public void CompareDataTable_GivesNullForAKeyRepeatedInTheNewTable()
         {
             Assert.Null(GlobalUtil.CompareDataTable(Table("A", 1), Table("A", 1, "A", 2), new List<string> { "Code" }));
+        }
+
+        [Fact]
+        public void CompareDataTable_MatchesDateAndDecimalKeysUnderACommaDecimalCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                DataTable oldTable = new DataTable(), newTable;
+                oldTable.Columns.Add("Day", typeof(DateTime));
+                oldTable.Columns.Add("Price", typeof(decimal));
+                oldTable.Columns.Add("Value", typeof(int));
+                newTable = oldTable.Clone();
+                oldTable.Rows.Add(new DateTime(2026, 12, 18, 13, 49, 22, 500), 1.5m, 1);
+                newTable.Rows.Add(new DateTime(2026, 12, 18, 13, 49, 22, 500), 1.5m, 2);
+
+                var result = GlobalUtil.CompareDataTable(oldTable, newTable, new List<string> { "Day", "Price" });
+
+                Assert.Equal(new object[] { 2 }, result["update"].Select(r => r["Value"]));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
