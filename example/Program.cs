@@ -34,17 +34,19 @@ namespace Example
         }
 
         /// <summary>
-        /// A header row of two cells, then a row of text and a row with a number.
+        /// A header row of Fruit over three columns and Count, then apple over two rows and three
+        /// columns beside its two counts.
         /// </summary>
         public static List<XlsModel> Layout()
         {
             List<XlsModel> layout = new List<XlsModel>();
-            string[] titles = { "Fruit", "Count", "apple", "red", "pear", "12" };
+            string[] titles = { "Fruit", "Count", "apple", "5", "12" };
+            int[] rows = { 1, 1, 2, 2, 3 }, rowSpans = { 1, 1, 2, 1, 1 }, colSpans = { 3, 1, 3, 1, 1 };
             for (int i = 0; i < titles.Length; i++)
             {
-                layout.Add(new XlsModel { RowIndex = i / 2 + 1, RowSpan = 1, ColSpan = 1, Title = titles[i], UseBorder = true, TopLineStyle = 1, BottomLineStyle = 1, LeftLineStyle = 1, RightLineStyle = 1 });
+                layout.Add(new XlsModel { RowIndex = rows[i], RowSpan = rowSpans[i], ColSpan = colSpans[i], Title = titles[i], UseBorder = true, TopLineStyle = 1, BottomLineStyle = 1, LeftLineStyle = 1, RightLineStyle = 1 });
             }
-            layout[5].TitleType = XlsModel.ContentType.INT;
+            layout[4].TitleType = XlsModel.ContentType.INT;
             return layout;
         }
     }

@@ -115,10 +115,10 @@ namespace NetDiskPRJ.Common
                             cellXF.VerticalAlignment = VerticalAlignments.Bottom;
                             break;
                         case XlsModel.VerticalAlign.VerticalTop:
-                            cellXF.VerticalAlignment = VerticalAlignments.Centered;
+                            cellXF.VerticalAlignment = VerticalAlignments.Top;
                             break;
                         case XlsModel.VerticalAlign.VerticalNull:
-                            cellXF.VerticalAlignment = VerticalAlignments.Top;
+                            cellXF.VerticalAlignment = VerticalAlignments.Centered;
                             break;
                     }
                     if (xlsModel.UseBorder)
@@ -415,9 +415,10 @@ namespace NetDiskPRJ.Common
                         }
                         for (int j = 1; j < xlsModel.RowSpan; j++)
                         {
-                            
-                            dt.Rows[xlsModel.RowIndex - 1 + j][currentRowCellIndex - 1] = "1";
-                            
+                            for (int k = 0; k < xlsModel.ColSpan; k++)
+                            {
+                                dt.Rows[xlsModel.RowIndex - 1 + j][currentRowCellIndex - 1 + k] = "1";
+                            }
                         }
                     }
                     if (xlsModel.RowSpan == 1)
@@ -565,7 +566,13 @@ namespace NetDiskPRJ.Common
                         for (int i = 0; i < rowTdColCount; i++)
                         {
                             dt.Rows[0][i] = "0";
-                            SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
+                        }
+                        for (int i = 0; i < rowTdColCount; i++)
+                        {
+                            if (xlsxlsModelList[i].RowIndex == rowIndex)
+                            {
+                                SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
+                            }
                         }
                         isNewSheet = true;
                         SpaceCount = MaxCount / CopyCount * (CopyCount - 1)  - 2;
@@ -710,7 +717,13 @@ namespace NetDiskPRJ.Common
                         for (int i = 0; i < rowTdColCount; i++)
                         {
                             dt.Rows[0][i] = "0";
-                            SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
+                        }
+                        for (int i = 0; i < rowTdColCount; i++)
+                        {
+                            if (xlsxlsModelList[i].RowIndex == rowIndex)
+                            {
+                                SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
+                            }
                         }
                         isNewSheet = true;
                         SpaceCount = MaxCount / CopyCount * (CopyCount - 1) -2;
@@ -809,9 +822,10 @@ namespace NetDiskPRJ.Common
                 }
                 for (int j = 1; j < _xlsModel.RowSpan; j++)
                 {
-
-                    dt.Rows[dtIndex - 1 + j][currentRowCellIndex - 1] = "1";
-
+                    for (int k = 0; k < _xlsModel.ColSpan; k++)
+                    {
+                        dt.Rows[dtIndex - 1 + j][currentRowCellIndex - 1 + k] = "1";
+                    }
                 }
             }
             if (_xlsModel.RowSpan == 1)

@@ -93,7 +93,7 @@ namespace NetDiskPRJ.Common.Tests
         public void ExportToExcelReturnPathPage_GoesOnInANewSheetBelowTheTitleAndHeaderAtRow65000()
         {
             string folder = NewFolder(), saveFileName = "";
-            var layout = new List<XlsModel> { Cell(1, "Fruit"), Cell(1, "Count"), Cell(1, "Note"), Cell(2, "apple"), Cell(2, "1"), Cell(2, "red"),
+            var layout = new List<XlsModel> { Cell(1, "Fruit", colSpan: 2), Cell(1, "Note"), Cell(2, "apple"), Cell(2, "1"), Cell(2, "red"),
                 Cell(65000, "pear", rowSpan: 2, colSpan: 2), Cell(65000, "green"), Cell(65001, "ripe") };
 
             ExcelClass.ExportToExcelReturnPathPage("long", "Stock", 65001, layout, null, null, folder, ref saveFileName);
@@ -101,9 +101,9 @@ namespace NetDiskPRJ.Common.Tests
             HSSFWorkbook book = Open(File.OpenRead(Path.Combine(folder, saveFileName)));
             Assert.Equal("apple", Text(book.GetSheet("sheet1"), 2, 0));
             ISheet second = book.GetSheet("sheet2");
-            Assert.Equal(new[] { "Stock", "Fruit", "Count", "Note", "pear", "pear", "green", "ripe" },
+            Assert.Equal(new[] { "Stock", "Fruit", "Fruit", "Note", "pear", "pear", "green", "ripe" },
                 new[] { Text(second, 0, 0), Text(second, 1, 0), Text(second, 1, 1), Text(second, 1, 2), Text(second, 2, 0), Text(second, 3, 1), Text(second, 2, 2), Text(second, 3, 2) });
-            Assert.Equal("A3:B4", second.GetMergedRegion(1).FormatAsString());
+            Assert.Equal(new[] { "A2:B2", "A3:B4" }, new[] { 1, 2 }.Select(i => second.GetMergedRegion(i).FormatAsString()));
         }
     }
 }

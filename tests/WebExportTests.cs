@@ -23,7 +23,7 @@ namespace NetDiskPRJ.Common.Tests
 
             Assert.Matches("^/tempfile/path.+\\.xls$", url);
             ISheet sheet = ExcelClassTests.Open(File.OpenRead(WebFolder + url)).GetSheet("sheet1");
-            Assert.Equal("red", sheet.GetRow(2).GetCell(1).StringCellValue);
+            Assert.Equal(new[] { "apple", "5", "12" }, new[] { sheet.GetRow(2).GetCell(0).ToString(), sheet.GetRow(2).GetCell(3).ToString(), sheet.GetRow(3).GetCell(3).ToString() });
         }
 
         [Fact]
@@ -34,7 +34,7 @@ namespace NetDiskPRJ.Common.Tests
 
             Assert.Matches("^attachment; filename=page.+\\.xls$", contentDisposition);
             ISheet sheet = ExcelClassTests.Open(new MemoryStream(body)).GetSheet("sheet1");
-            Assert.Equal(12, sheet.GetRow(3).GetCell(1).NumericCellValue);
+            Assert.Equal(12, sheet.GetRow(3).GetCell(3).NumericCellValue);
         }
     }
 }
