@@ -25,26 +25,26 @@ namespace NetDiskPRJ.Common
 
             String randomCode = "";
 
-            int temp = -1;//记录上次类成的数字，用于避免生产数字是重复的
+            int lastIndex = -1;//记录上次类成的数字，用于避免生产数字是重复的
 
             Random rand = new Random();
             for (int i = 0; i < CodeCount; i++)
             {
-                if (temp != -1)
+                if (lastIndex != -1)
                 {
-                    rand = new Random(temp * i * ((int)DateTime.Now.Ticks));
+                    rand = new Random(lastIndex * i * ((int)DateTime.Now.Ticks));
                 }
-                int t = rand.Next(allCharArray.Length);//随机类成数字
+                int index = rand.Next(allCharArray.Length);//随机类成数字
 
                 // Draws again until the index differs from the previous one, so the same token
                 // never appears twice in a row.
-                while (temp == t)
+                while (lastIndex == index)
                 {
-                    t = rand.Next(allCharArray.Length);
+                    index = rand.Next(allCharArray.Length);
                 }
-                temp = t;//保存此次产生的数字
+                lastIndex = index;//保存此次产生的数字
 
-                randomCode += allCharArray[t];
+                randomCode += allCharArray[index];
             }
 
             return randomCode;

@@ -22,9 +22,7 @@ namespace NetDiskPRJ.Common.DEncrypt
         /// <returns></returns>
         public static string GetSecurity()
         {
-            string RValue= HashEncoding(GetRandomValue());
-
-            return RValue;
+            return HashEncoding(GetRandomValue());
         }
 
         /// <summary>
@@ -42,8 +40,7 @@ namespace NetDiskPRJ.Common.DEncrypt
             // Masking clears the sign bit, giving 0 to int.MaxValue; the modulo and +1 then give 1
             // to int.MaxValue − 1, so a masked 0 becomes 1.
             int value = (BitConverter.ToInt32(randomBytes, 0) & int.MaxValue) % (int.MaxValue - 1) + 1;
-            string values = value.ToString();
-            return values;
+            return value.ToString();
         }
         /// <summary>
         /// 算法加密方式采用hash值加密
@@ -52,22 +49,22 @@ namespace NetDiskPRJ.Common.DEncrypt
         /// <returns></returns>
         public static string HashEncoding(string Security)
         {
-            byte[] HashValue;
+            byte[] hashValue;
             //取得默认未加密字符串
             UnicodeEncoding textConverter = new UnicodeEncoding();
             // The text is encoded as UTF-16, so the hash differs from a hash of the same text's
             // UTF-8 bytes.
-            byte[] myString = textConverter.GetBytes(Security);
+            byte[] textBytes = textConverter.GetBytes(Security);
             //采用 SHA512 hash值加密方式
             SHA512Managed sha512 = new SHA512Managed();
-            HashValue = sha512.ComputeHash(myString);
+            hashValue = sha512.ComputeHash(textBytes);
             Security = "";
             //获取hash后的每位字节值
-            foreach (byte b in HashValue)
+            foreach (byte b in hashValue)
             {
                 // SHA-512 gives 64 bytes, and each becomes its decimal value plus O, so bytes 5
                 // and 200 give "5O200O" and the result length varies.
-                Security = Security + (int)b + "O";
+                Security = Security + b + "O";
             }
 
             return Security;
