@@ -112,8 +112,7 @@ namespace NetDiskPRJ.Common
 
         public static string GetLocalComputeName()
         {
-            string hostName = Dns.GetHostName();//本机名 
-            return hostName;
+            return Dns.GetHostName();//本机名 
         }
 
         /// <summary>
@@ -122,18 +121,18 @@ namespace NetDiskPRJ.Common
         /// </summary>
         public static string GetLoalComputeLoginName()
         {
-            System.Security.Principal.WindowsPrincipal pricipal = new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent());
+            System.Security.Principal.WindowsPrincipal principal = new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent());
 
             string userName = "";
 
-            string[] getAllName = pricipal.Identity.Name.Split('\\');
-            if (getAllName.Length > 1)
+            string[] nameParts = principal.Identity.Name.Split('\\');
+            if (nameParts.Length > 1)
             {
-                userName = getAllName[1];
+                userName = nameParts[1];
             }
             else
             {
-                userName = getAllName[0];
+                userName = nameParts[0];
             }
             return userName;
         }
@@ -149,8 +148,8 @@ namespace NetDiskPRJ.Common
             DataTable dt = new DataTable();
             if (list.Count > 0)
             {
-                PropertyInfo[] propertys = list[0].GetType().GetProperties();
-                foreach (PropertyInfo pi in propertys)
+                PropertyInfo[] properties = list[0].GetType().GetProperties();
+                foreach (PropertyInfo pi in properties)
                 {
                     try
                     {
@@ -177,16 +176,14 @@ namespace NetDiskPRJ.Common
                 }
                 for (int i = 0; i < list.Count; i++)
                 {
-                    ArrayList tempList = new ArrayList();
-                    foreach (PropertyInfo pi in propertys)
+                    ArrayList rowValues = new ArrayList();
+                    foreach (PropertyInfo pi in properties)
                     {
-                        object obj = pi.GetValue(list[i], null);
-                        tempList.Add(obj);
+                        rowValues.Add(pi.GetValue(list[i], null));
                     }
-                    object[] array = tempList.ToArray();
                     // Passing true accepts the changes on the loaded row, so rows arrive in the
                     // Unchanged state rather than Added.
-                    dt.LoadDataRow(array, true);
+                    dt.LoadDataRow(rowValues.ToArray(), true);
                 }
             }
             return dt;
@@ -296,7 +293,7 @@ namespace NetDiskPRJ.Common
                     {
                         // Stays true only when every column matches, so true leads to the
                         // UnChanged mark and false leads to the update list.
-                        bool haveChanged = true;
+                        bool isUnchanged = true;
 
                         //从OLD表取到的“数据行数组”中的第一行，然后开始逐index进行比较
                         //这里注意：dtOld、dtNew两表的字段列必须完全一致，且无LOB大二进制数据
@@ -309,11 +306,11 @@ namespace NetDiskPRJ.Common
                             {
                                 if (drNew[i] != DBNull.Value && rows[0][i] != DBNull.Value)
                                 {
-                                    Byte[] oldByte = (Byte[])drNew[i];
-                                    Byte[] newByte = (Byte[])rows[0][i];
+                                    Byte[] newByte = (Byte[])drNew[i];
+                                    Byte[] oldByte = (Byte[])rows[0][i];
                                     if (!ByteArrayEquals(oldByte, newByte))
                                     {
-                                        haveChanged = false;
+                                        isUnchanged = false;
                                         break;
                                     }
                                 }
@@ -325,14 +322,14 @@ namespace NetDiskPRJ.Common
                                 // count as equal.
                                 if (drNew[i].ToString().CompareTo(rows[0][i].ToString()) != 0)
                                 {
-                                    haveChanged = false;
+                                    isUnchanged = false;
                                     break;
                                 }
                             }
                         }
                         //发生改变则记录下这一行，并设置这行新的RowState，以备准确更新
 
-                        if (haveChanged)
+                        if (isUnchanged)
                         {
                             //没有被改变 注意：isChanged 与 Unchanged 的数据均要更新
                             drNew["GridRowStatus"] = "UnChanged";
@@ -424,24 +421,18 @@ namespace NetDiskPRJ.Common
         //验证code
         public static bool CheckCodeValidate(string code)
         {
-            bool isValidate = false;
-
             // Needs one or more uppercase letters, digits, hyphens, square brackets, parentheses
             // or dots; an empty string fails because of the plus.
             Regex regex = new Regex("^[A-Z0-9\\-\\[\\]().]+$");
-            isValidate = regex.IsMatch(code);
-            return isValidate;
+            return regex.IsMatch(code);
         }
 
         //验证Mobile
         public static bool CheckMobilValidate(string mobile)
         {
-            bool isValidate = false;
-
             // Accepts exactly 11 digits, or exactly a 0 followed by 11 digits.
             Regex regex = new Regex(@"^\d{11}$|^0\d{11}$");
-            isValidate = regex.IsMatch(mobile);
-            return isValidate;
+            return regex.IsMatch(mobile);
         }
         /// <summary>
         /// 验证固定电话或者手机号码
@@ -450,13 +441,11 @@ namespace NetDiskPRJ.Common
         /// <returns></returns>
         public static bool CheckTelExtensionAndMobilValidate(string tel)
         {
-            bool isValidate = false;
             // Accepts either the mobile forms of CheckMobilValidate or a landline. A landline has
             // an optional 3–4 digit area code written as (0571) or 0571-, then 7–8 digits, then an
             // optional extension after -, a comma or *, e.g. 0571-12345678-123.
-            Regex regex = new Regex(@"(^(\d{11}|0\d{11}))$|(^((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}([-,*]\d*)?))$"); isValidate = regex.IsMatch(tel);
-
-            return isValidate;
+            Regex regex = new Regex(@"(^(\d{11}|0\d{11}))$|(^((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}([-,*]\d*)?))$");
+            return regex.IsMatch(tel);
         }
         /// <summary>
         /// 验证固定电话或手机号码
@@ -465,12 +454,10 @@ namespace NetDiskPRJ.Common
         /// <returns></returns>
         public static bool CheckTelAndMobilValidate(string tel)
         {
-            bool isValidate = false;
             // Same as CheckTelExtensionAndMobilValidate but with no extension part, so
             // 0571-12345678-123 fails while 0571-12345678 passes.
-            Regex regex = new Regex(@"(^(\d{11}|0\d{11}))$|(^((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}))$"); isValidate = regex.IsMatch(tel);
-
-            return isValidate;
+            Regex regex = new Regex(@"(^(\d{11}|0\d{11}))$|(^((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}))$");
+            return regex.IsMatch(tel);
         }
         /// <summary>
         /// 验证固定电话
@@ -479,12 +466,10 @@ namespace NetDiskPRJ.Common
         /// <returns></returns>
         public static bool CheckTelExtensionValidate(string tel)
         {
-            bool isValidate = false;
             // Landline only, with an extension allowed: (010)1234567*8 passes, while a bare
             // 11-digit number fails because more than 8 digits need an area-code separator.
-            Regex regex = new Regex(@"^(((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}([-,*]\d*)?))$"); isValidate = regex.IsMatch(tel);
-
-            return isValidate;
+            Regex regex = new Regex(@"^(((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}([-,*]\d*)?))$");
+            return regex.IsMatch(tel);
         }
         /// <summary>
         /// 验证固定电话
@@ -493,31 +478,23 @@ namespace NetDiskPRJ.Common
         /// <returns></returns>
         public static bool CheckTelValidate(string tel)
         {
-            bool isValidate = false;
             // Landline with no extension; the strictest of the phone checks.
-            Regex regex = new Regex(@"^(((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}))$"); isValidate = regex.IsMatch(tel);
-
-            return isValidate;
+            Regex regex = new Regex(@"^(((\(\d{3,4}\))|(\d{3,4}-))?(\d{7,8}))$");
+            return regex.IsMatch(tel);
         }
 
         //验证EMail
         public static bool CheckEMailValidate(string eMail)
         {
-            bool isValidate = false;
-
             // The whole text must be word characters, then @, then a domain that contains at least one dot.
             Regex regex = new Regex(@"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
-            isValidate = regex.IsMatch(eMail);
-            return isValidate;
+            return regex.IsMatch(eMail);
         }
         public static bool CheckSerialValidate(string code)
         {
-            bool isValidate = false;
-
             // Like CheckCodeValidate, but allows only uppercase letters, digits and hyphens.
             Regex regex = new Regex("^[A-Z0-9\\-]+$");
-            isValidate = regex.IsMatch(code);
-            return isValidate;
+            return regex.IsMatch(code);
         }
 
 
@@ -534,9 +511,7 @@ namespace NetDiskPRJ.Common
             if (Picture == null) return new byte[ms.Length];
             // Always re-encodes as JPEG, so transparency and the source format are lost.
             Picture.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
-            byte[] byteimage = new byte[ms.Length];
-            byteimage = ms.ToArray();
-            return byteimage;
+            return ms.ToArray();
         }
         /// <summary>
         /// 二进制转为图片
@@ -562,12 +537,10 @@ namespace NetDiskPRJ.Common
         {
             try
             {
-                System.Drawing.Image ReducedImage;
-                System.Drawing.Image.GetThumbnailImageAbort callb = new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback);
+                System.Drawing.Image.GetThumbnailImageAbort callback = new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback);
                 // GetThumbnailImage requires the callback, but GDI+ does not use it; any failure,
                 // including a null source, makes the method return null.
-                ReducedImage = ResourceImage.GetThumbnailImage(Width, Height, callb, System.IntPtr.Zero);
-                return ReducedImage;
+                return ResourceImage.GetThumbnailImage(Width, Height, callback, System.IntPtr.Zero);
             }
             catch
             {
@@ -611,11 +584,10 @@ namespace NetDiskPRJ.Common
              System.Drawing.Imaging.ColorAdjustType.Bitmap);
             //重绘灰度图像
              g.DrawImage(bmp, new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), 0, 0, bmp.Width, bmp.Height, System.Drawing.GraphicsUnit.Pixel, imgAttributes);
+            g.Dispose();
             // The bitmap is drawn onto itself through the matrix, so the returned object is that
             // same bitmap, now gray.
-            System.Drawing.Image gray = bmp;
-            g.Dispose();
-            return gray;
+            return bmp;
         }
 
 
