@@ -10,13 +10,13 @@ namespace NetDiskPRJ.Common
 {
     public class ExcelClass
     {
-        public static void ExportToExcelReturnByte(string _mappath,string filename,string excelTitle,ExcelTitleFont excelTitleFont,int rowCount, List<XlsModel> xlsxlsModelList,List<XlsModel_Column> xlsColList,List<XlsModel_Row> xlsRowList,ref string saveFileName)
+        public static void ExportToExcelReturnByte(string _mappath,string filename,string excelTitle,ExcelTitleFont excelTitleFont,int rowCount, List<XlsModel> xlsModelList,List<XlsModel_Column> xlsColList,List<XlsModel_Row> xlsRowList,ref string saveFileName)
         {
-            if (xlsxlsModelList.Count > 0)
+            if (xlsModelList.Count > 0)
             {
-                int rowIndex = xlsxlsModelList[0].RowIndex;
+                int rowIndex = xlsModelList[0].RowIndex;
                 int rowTdColCount = 0;
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     if (xlsModel.RowIndex == rowIndex)
                     {
@@ -92,7 +92,7 @@ namespace NetDiskPRJ.Common
 
 
 
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     int currentRowCellIndex = 1;
 	                DataRow dr =dt.Rows[xlsModel.RowIndex-1];
@@ -256,17 +256,17 @@ namespace NetDiskPRJ.Common
 
         }
 
-        public static void ExportToExcelReturnPath(string filename,string excelTitle,int rowCount, System.Collections.Generic.List<XlsModel> xlsxlsModelList, System.Collections.Generic.List<XlsModel_Column> xlsColList, System.Collections.Generic.List<XlsModel_Row> xlsRowList, ref string saveFileName)
+        public static void ExportToExcelReturnPath(string filename,string excelTitle,int rowCount, System.Collections.Generic.List<XlsModel> xlsModelList, System.Collections.Generic.List<XlsModel_Column> xlsColList, System.Collections.Generic.List<XlsModel_Row> xlsRowList, ref string saveFileName)
         {
             filename = filename.Replace(".xls", "");
             filename = filename + Guid.NewGuid();
 
 
-            if (xlsxlsModelList.Count > 0)
+            if (xlsModelList.Count > 0)
             {
-                int rowIndex = xlsxlsModelList[0].RowIndex;
+                int rowIndex = xlsModelList[0].RowIndex;
                 int rowTdColCount = 0;
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     if (xlsModel.RowIndex == rowIndex)
                     {
@@ -334,7 +334,7 @@ namespace NetDiskPRJ.Common
 
 
 
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     int currentRowCellIndex = 1;
                     DataRow dr = dt.Rows[xlsModel.RowIndex - 1];
@@ -439,26 +439,26 @@ namespace NetDiskPRJ.Common
 
 
 
-                Addfolder("~/tempfile");
-                string relaPath=HttpContext.Current.Server.MapPath(@"~/tempfile");
-                doc.Save(relaPath, true);
+                AddFolder("~/tempfile");
+                string realPath=HttpContext.Current.Server.MapPath(@"~/tempfile");
+                doc.Save(realPath, true);
                 saveFileName = "/tempfile/" + doc.FileName;
             }
         }
 
 
 
-        public static void ExportToExcelReturnPathPage(string filename, string excelTitle, int rowCount, System.Collections.Generic.List<XlsModel> xlsxlsModelList, System.Collections.Generic.List<XlsModel_Column> xlsColList, System.Collections.Generic.List<XlsModel_Row> xlsRowList)
+        public static void ExportToExcelReturnPathPage(string filename, string excelTitle, int rowCount, System.Collections.Generic.List<XlsModel> xlsModelList, System.Collections.Generic.List<XlsModel_Column> xlsColList, System.Collections.Generic.List<XlsModel_Row> xlsRowList)
         {
             filename = filename.Replace(".xls", "");
             filename = filename + Guid.NewGuid();
 
 
-            if (xlsxlsModelList.Count > 0)
+            if (xlsModelList.Count > 0)
             {
-                int rowIndex = xlsxlsModelList[0].RowIndex;
+                int rowIndex = xlsModelList[0].RowIndex;
                 int rowTdColCount = 0;
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     if (xlsModel.RowIndex == rowIndex)
                     {
@@ -528,7 +528,7 @@ namespace NetDiskPRJ.Common
                 int CopyCount = 1;
                 int sheetCount = 1;
                
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     if (xlsModel.RowIndex == MaxCount)
                     {
@@ -569,22 +569,22 @@ namespace NetDiskPRJ.Common
                         }
                         for (int i = 0; i < rowTdColCount; i++)
                         {
-                            if (xlsxlsModelList[i].RowIndex == rowIndex)
+                            if (xlsModelList[i].RowIndex == rowIndex)
                             {
-                                SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
+                                SetRowCell(dt, xlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
                             }
                         }
                         isNewSheet = true;
                         SpaceCount = MaxCount / CopyCount * (CopyCount - 1)  - 2;
                     }
 
-                    int RowIndex=xlsModel.RowIndex;
+                    int sheetRowIndex=xlsModel.RowIndex;
 
                     if (isNewSheet)
                     {
-                        RowIndex -= SpaceCount;
+                        sheetRowIndex -= SpaceCount;
                     }
-                    SetRowCell(dt, xlsModel, RowIndex, xlsModel.RowIndex, sheet, titleXF, doc, titleCell);
+                    SetRowCell(dt, xlsModel, sheetRowIndex, xlsModel.RowIndex, sheet, titleXF, doc, titleCell);
                 }
                 doc.Send();
 
@@ -596,7 +596,7 @@ namespace NetDiskPRJ.Common
         }
 
 
-        public static void ExportToExcelReturnPathPage(string filename, string excelTitle, int rowCount, System.Collections.Generic.List<XlsModel> xlsxlsModelList, 
+        public static void ExportToExcelReturnPathPage(string filename, string excelTitle, int rowCount, System.Collections.Generic.List<XlsModel> xlsModelList, 
             List<NetDiskPRJ.Model.XlsModel_Column> xlsColList, List<NetDiskPRJ.Model.XlsModel_Row> xlsRowList,
             
             string path,ref string saveFileName)
@@ -605,11 +605,11 @@ namespace NetDiskPRJ.Common
             filename = filename + Guid.NewGuid();
 
 
-            if (xlsxlsModelList.Count > 0)
+            if (xlsModelList.Count > 0)
             {
-                int rowIndex = xlsxlsModelList[0].RowIndex;
+                int rowIndex = xlsModelList[0].RowIndex;
                 int rowTdColCount = 0;
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     if (xlsModel.RowIndex == rowIndex)
                     {
@@ -679,7 +679,7 @@ namespace NetDiskPRJ.Common
                 int CopyCount = 1;
                 int sheetCount = 1;
                
-                foreach (XlsModel xlsModel in xlsxlsModelList)
+                foreach (XlsModel xlsModel in xlsModelList)
                 {
                     if (xlsModel.RowIndex == MaxCount)
                     {
@@ -720,22 +720,22 @@ namespace NetDiskPRJ.Common
                         }
                         for (int i = 0; i < rowTdColCount; i++)
                         {
-                            if (xlsxlsModelList[i].RowIndex == rowIndex)
+                            if (xlsModelList[i].RowIndex == rowIndex)
                             {
-                                SetRowCell(dt, xlsxlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
+                                SetRowCell(dt, xlsModelList[i], 1, 1, sheet, titleXF, doc, titleCell);
                             }
                         }
                         isNewSheet = true;
                         SpaceCount = MaxCount / CopyCount * (CopyCount - 1) -2;
                     }
 
-                    int RowIndex=xlsModel.RowIndex;
+                    int sheetRowIndex=xlsModel.RowIndex;
 
                     if (isNewSheet)
                     {
-                        RowIndex -= SpaceCount;
+                        sheetRowIndex -= SpaceCount;
                     }
-                    SetRowCell(dt, xlsModel, RowIndex, xlsModel.RowIndex, sheet, titleXF, doc, titleCell);
+                    SetRowCell(dt, xlsModel, sheetRowIndex, xlsModel.RowIndex, sheet, titleXF, doc, titleCell);
                 }
                 saveFileName = doc.FileName;
                 doc.Save(path);
@@ -867,7 +867,7 @@ namespace NetDiskPRJ.Common
 
        
 
-        private static void Addfolder(string foldername)
+        private static void AddFolder(string foldername)
         {
             try
             {
