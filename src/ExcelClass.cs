@@ -207,12 +207,6 @@ namespace NetDiskPRJ.Common
                             {
                                 dt.Rows[xlsModel.RowIndex - 1][currentRowCellIndex - 1 + j] = "1";
                             }
-
-
-                            for (int j = 1; j < xlsModel.RowSpan; j++)
-                            {
-                                dt.Rows[xlsModel.RowIndex - 1 + j][currentRowCellIndex ] = "1";
-                            }
                         }
                         else
                         {
@@ -401,12 +395,6 @@ namespace NetDiskPRJ.Common
                             for (int j = 1; j < xlsModel.ColSpan; j++)
                             {
                                 dt.Rows[xlsModel.RowIndex - 1][currentRowCellIndex - 1 + j] = "1";
-                            }
-
-
-                            for (int j = 1; j < xlsModel.RowSpan; j++)
-                            {
-                                dt.Rows[xlsModel.RowIndex - 1 + j][currentRowCellIndex] = "1";
                             }
                         }
                         else
@@ -808,12 +796,6 @@ namespace NetDiskPRJ.Common
                     for (int j = 1; j < _xlsModel.ColSpan; j++)
                     {
                         dt.Rows[dtIndex - 1][currentRowCellIndex - 1 + j] = "1";
-                    }
-
-
-                    for (int j = 1; j < _xlsModel.RowSpan; j++)
-                    {
-                        dt.Rows[dtIndex - 1 + j][currentRowCellIndex] = "1";
                     }
                 }
                 else
